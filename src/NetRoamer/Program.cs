@@ -61,8 +61,8 @@ namespace NetRoamer // Roamer
           // The running release becomes the series filter, in the form VersionInfo parses, for
           // example Nw16.9.2050.
           var validSeries = string.Format("Nw{0}.{1}.{2}", val.RuntimeMajor, val.RuntimeMinor, val.Build);
-          // The first two arguments are platform and OS, so sessionMode fills the OS slot that
-          // bundles match against.
+          // The first two arguments are platform and OS, so sessionMode fills the Platform slot
+          // and Win64 the OS slot that bundles match against.
           var runtimeInfo = new RunTimeInfo(sessionMode, validPlatform, validSeries, validSeries);
           NavisworksPackageContentsParser pcw = new NavisworksPackageContentsParser();
           var result = pcw.FindPackageContentsMatching(runtimeInfo);
