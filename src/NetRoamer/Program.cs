@@ -56,14 +56,14 @@ namespace NetRoamer // Roamer
       
       if (!string.IsNullOrEmpty(sessionMode))
       {
-          var validPlatform = @"Win64";
+          var validOS = @"Win64";
           var val = VersionAccessor.Version;
           // The running release becomes the series filter, in the form VersionInfo parses, for
           // example Nw16.9.2050.
           var validSeries = string.Format("Nw{0}.{1}.{2}", val.RuntimeMajor, val.RuntimeMinor, val.Build);
           // The first two arguments are platform and OS, so sessionMode fills the Platform slot
           // and Win64 the OS slot that bundles match against.
-          var runtimeInfo = new RunTimeInfo(sessionMode, validPlatform, validSeries, validSeries);
+          var runtimeInfo = new RunTimeInfo(sessionMode, validOS, validSeries, validSeries);
           NavisworksPackageContentsParser pcw = new NavisworksPackageContentsParser();
           var result = pcw.FindPackageContentsMatching(runtimeInfo);
           foreach (ComponentEntry entry in result)
