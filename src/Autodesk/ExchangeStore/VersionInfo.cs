@@ -78,7 +78,7 @@ namespace Autodesk.ExchangeStore
             // A maximum with parts left out is padded upward: Nw16 as a maximum covers every
             // 16.x.y.
             ulong second = (ulong) (seriesMax ? ushort.MaxValue : 0);
-            ulong third = (ulong) (seriesMax ? uint.MaxValue : 0);
+            ulong third = seriesMax ? uint.MaxValue : 0;
             try
             {
                 if (values.Length > 0)
