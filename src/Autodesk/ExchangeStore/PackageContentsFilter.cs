@@ -77,9 +77,9 @@ namespace Autodesk.ExchangeStore
 
                 XmlDocument doc = new XmlDocument();
                 doc.Load(xDocument.CreateReader());
-                XmlElement mRoot = doc.DocumentElement;
+                XmlElement root = doc.DocumentElement;
 
-                foreach (XmlAttribute attr in mRoot.Attributes)
+                foreach (XmlAttribute attr in root.Attributes)
                 {
                     if (attr.Name.Equals("Name"))
                     {
@@ -87,7 +87,7 @@ namespace Autodesk.ExchangeStore
                     }
                 }
 
-                foreach (XmlNode node in mRoot.ChildNodes)
+                foreach (XmlNode node in root.ChildNodes)
                 {
                     if (XmlNodeType.Comment != node.NodeType)
                     {
@@ -132,10 +132,9 @@ namespace Autodesk.ExchangeStore
             }
 
             // Check to see if we should make a configuration entry from the bundle
-            string filterSeriesMin = m_runtimFilter.SeriesMin;
             // Blocks with no valid requirements, or no match on platform, OS or series range, are
             // dropped whole. The filter's SeriesMin holds the running version.
-            if (info != null && info.containsPlatform(m_runtimFilter.Platform) && info.containsOS(m_runtimFilter.OS) && VersionInfo.CheckInRange(filterSeriesMin, info.SeriesMin, info.SeriesMax))
+            if (info != null && info.containsPlatform(m_runtimFilter.Platform) && info.containsOS(m_runtimFilter.OS) && VersionInfo.CheckInRange(m_runtimFilter.SeriesMin, info.SeriesMin, info.SeriesMax))
             {
                 foreach (XmlNode node in componentsNode.ChildNodes)
                 {
